@@ -1,0 +1,7 @@
+namespace MethodicsLib.Calculator
+{
+    public class ChannelValue : ValuableParameter
+    {
+        public string ColorCode { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MethodicsLib.Calculator
+{
+    public interface ISampleForCalculation
+    {
+        int Num { get; set; }
+        string Name { get; set; }
+}
+}

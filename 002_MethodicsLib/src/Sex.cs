@@ -1,0 +1,8 @@
+namespace MethodicsLib
+{
+    public enum Sex
+    {
+        Male,
+        Female
+    }
+}
