@@ -562,6 +562,11 @@ namespace MethodicsCalculator.View
             resultsListView_SizeChanged(sender, null);
         }
 
+        private void calculateButton_Click(object sender, RoutedEventArgs e)
+        {
+            _dc.Calculate();
+        }
+
         #endregion
     }
 }
