@@ -74,7 +74,7 @@ namespace MethodicsLib.Calculator
                         for (int c = 0; c < parameters.Channels.Length; c++)
                         {
                             if (samples[i].Mixes[j].ChannelValues[c].Value == 0) errPce = true;
-                            if (samples[i].Mixes[j].ChannelValues[c].Value > pceLimit[c + (j * parameters.MixesCount)].Value) errPce = true;
+                            if (samples[i].Mixes[j].ChannelValues[c].Value > pceLimit[c].Value) errPce = true;
                         }
                     }
 
@@ -90,10 +90,10 @@ namespace MethodicsLib.Calculator
                         {
                             for (int c = 0; c < parameters.Channels.Length; c++)
                             {
-                                if (pceArr[c + (j * parameters.MixesCount)] == 0)
-                                    pceArr[c + (j * parameters.MixesCount)] = samples[i].Mixes[j].ChannelValues[c].Value;
-                                if (pceArr[c + (j * parameters.MixesCount)] > samples[i].Mixes[j].ChannelValues[c].Value)
-                                    pceArr[c + (j * parameters.MixesCount)] = samples[i].Mixes[j].ChannelValues[c].Value;
+                                if (pceArr[c * parameters.MixesCount + j] == 0)
+                                    pceArr[c * parameters.MixesCount + j] = samples[i].Mixes[j].ChannelValues[c].Value;
+                                if (pceArr[c * parameters.MixesCount + j] > samples[i].Mixes[j].ChannelValues[c].Value)
+                                    pceArr[c * parameters.MixesCount + j] = samples[i].Mixes[j].ChannelValues[c].Value;
                             }
                         }
                     }
@@ -124,7 +124,7 @@ namespace MethodicsLib.Calculator
                             if (c == vkoChannalNumber)
                             {
                                 if (samples[i].Mixes[j].ChannelValues[c].Value == 0) errNce = true;
-                                if (samples[i].Mixes[j].ChannelValues[c].Value > nceLimit[c + (j * parameters.MixesCount)].Value) errNce = true;
+                                if (samples[i].Mixes[j].ChannelValues[c].Value > nceLimit[c].Value) errNce = true;
                             }
                             else
                             {
@@ -171,11 +171,11 @@ namespace MethodicsLib.Calculator
                             if (c == vkoChannalNumber)
                             {
                                 VKO = samples[i].Mixes[j].ChannelValues[c].Value;
-                                VKODelta = pceArr[c + (j * parameters.MixesCount)];
+                                VKODelta = pceArr[c * parameters.MixesCount + j];
 
                                 if (VKO == 0) sampleErr = true;
 
-                                if (VKO > sampleLimit[c + (j * parameters.MixesCount)].Value) sampleErr = true;
+                                if (VKO > sampleLimit[c].Value) sampleErr = true;
 
                                 if (Math.Abs(VKO - VKODelta) > deltaLimit) deltaErr = true;
                             }
@@ -186,41 +186,43 @@ namespace MethodicsLib.Calculator
 
                     for (int j = 0; j < parameters.MixesCount; j++)
                     {
+                        VKO = samples[i].Mixes[j].ChannelValues[vkoChannalNumber].Value;    //Cq ВКО этой смеси
+                        VKODelta = pceArr[vkoChannalNumber * parameters.MixesCount + j];
                         for (int c = 0; c < parameters.Channels.Length; c++)
                         {
                             if (!(c == vkoChannalNumber))
                             {
                                 //Конечный результат по каналу
                                 double samplePC = samples[i].Mixes[j].ChannelValues[c].Value;    //СCq образца
-                                double pcePC = pceArr[c + (j * parameters.MixesCount)];
-                                if ((samplePC != 0) & (samplePC < sampleLimit[c + (j * parameters.MixesCount)].Value))
+                                double pcePC = pceArr[c * parameters.MixesCount + j];
+                                if ((samplePC != 0) & (samplePC < sampleLimit[c].Value))
                                 {    //Есть сигнал детектирования в канале
                                     line = Apnd(line, parameters.Channels[c].MixesSignature, ",");
 
                                     if (errPce) //То есть пороговый цикл положительного контроля  отсутствует или больше максимального значения
                                     {
-                                        result.SampleResults[i].ChannelMixResults[c + (j * parameters.MixesCount)] = Resources.commentErr;
+                                        result.SampleResults[i].ChannelMixResults[c * parameters.MixesCount + j] = Resources.commentErr;
                                     }
                                     else if (deltaErr || sampleErr)
                                     {
-                                        result.SampleResults[i].ChannelMixResults[c + (j * parameters.MixesCount)] = Resources.commentErrIC;
+                                        result.SampleResults[i].ChannelMixResults[c * parameters.MixesCount + j] = Resources.commentErrIC;
                                     }
                                     else
                                     {
-                                        double HUC = parameters.PKOs[c + (j * parameters.MixesCount)].Value / Math.Pow(2, samplePC - pcePC - (VKO - VKODelta)); //расчет начального количества копий ЦНК
-                                        if ((HUC < parameters.MinLinearRange[c + (j * parameters.MixesCount)].Value))
+                                        double HUC = parameters.PKOs[c].Value / Math.Pow(2, samplePC - pcePC - (VKO - VKODelta)); //расчет начального количества копий ЦНК
+                                        if ((HUC < parameters.MinLinearRange[c].Value))
                                         {
-                                            result.SampleResults[i].ChannelMixResults[c + (j * parameters.MixesCount)] = String.Format("< {0:0.##E+00}",
-                                                parameters.MinLinearRange[c + (j * parameters.MixesCount)].Value);
+                                            result.SampleResults[i].ChannelMixResults[c * parameters.MixesCount + j] = String.Format("< {0:0.##E+00}",
+                                                parameters.MinLinearRange[c].Value);
                                         }
-                                        else if (HUC > parameters.MaxLinearRange[c + (j * parameters.MixesCount)].Value)
+                                        else if (HUC > parameters.MaxLinearRange[c].Value)
                                         {
-                                            result.SampleResults[i].ChannelMixResults[c + (j * parameters.MixesCount)] = String.Format("> {0:0.##E+00}",
-                                                parameters.MaxLinearRange[c + (j * parameters.MixesCount)].Value);
+                                            result.SampleResults[i].ChannelMixResults[c * parameters.MixesCount + j] = String.Format("> {0:0.##E+00}",
+                                                parameters.MaxLinearRange[c].Value);
                                         }
                                         else
                                         {
-                                            result.SampleResults[i].ChannelMixResults[c + (j * parameters.MixesCount)] = (Math.Round(HUC, 0)).ToString("0.##E+00");
+                                            result.SampleResults[i].ChannelMixResults[c * parameters.MixesCount + j] = (Math.Round(HUC, 0)).ToString("0.##E+00");
                                         }
                                     }
                                 }
