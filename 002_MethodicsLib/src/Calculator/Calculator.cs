@@ -6,7 +6,7 @@ namespace MethodicsLib.Calculator
 {
     public class Calculator
     {
-        private const int vkoChannalNumber = 3;  //номер канала ВКО
+        private const int vkoChannelNumber = 3;  //номер канала ВКО
         private const int deltaLimit = 3;
 
         public void Calculate(InputParameters parameters, CalculationResult result)
@@ -22,8 +22,7 @@ namespace MethodicsLib.Calculator
             }
 
             //________________Ошибочность отрицательных контролей___________________________
-            bool errNce = true;
-            errNce = NceErrAndCalc(parameters.Samples, ref result, parameters.NceNames, parameters.OKOsCts, parameters);  //1 пункт алгоритма * если ошибка вывод результата
+            bool errNce = NceErrAndCalc(parameters.Samples, ref result, parameters.NceNames, parameters.OKOsCts, parameters);  //1 пункт алгоритма * если ошибка вывод результата
             //______________________________________________________________________________
 
             double[] pce = new double[parameters.Channels.Length * parameters.MixesCount];  //минимальное значение положительных контролей
@@ -32,8 +31,7 @@ namespace MethodicsLib.Calculator
                 pce[i] = 0;
             }
             //___________________Ошибочность положительных контролей________________________
-            bool errPce = true;
-            errPce = PceErrAndCalc(parameters.Samples, ref result, ref pce, parameters.PceNames, parameters.PKOsCts, parameters);  //2 пункт алгоритма * если ошибка вывод результата
+            bool errPce = PceErrAndCalc(parameters.Samples, ref result, ref pce, parameters.PceNames, parameters.PKOsCts, parameters);  //2 пункт алгоритма * если ошибка вывод результата
             //______________________________________________________________________________
 
             bool checkError = true;
@@ -121,7 +119,7 @@ namespace MethodicsLib.Calculator
                     {
                         for (int c = 0; c < parameters.Channels.Length; c++)
                         {
-                            if (c == vkoChannalNumber)
+                            if (c == vkoChannelNumber)
                             {
                                 if (samples[i].Mixes[j].ChannelValues[c].Value == 0) errNce = true;
                                 if (samples[i].Mixes[j].ChannelValues[c].Value > nceLimit[c].Value) errNce = true;
@@ -168,7 +166,7 @@ namespace MethodicsLib.Calculator
                     {
                         for (int c = 0; c < parameters.Channels.Length; c++)
                         {
-                            if (c == vkoChannalNumber)
+                            if (c == vkoChannelNumber)
                             {
                                 VKO = samples[i].Mixes[j].ChannelValues[c].Value;
                                 VKODelta = pceArr[c * parameters.MixesCount + j];
@@ -186,11 +184,11 @@ namespace MethodicsLib.Calculator
 
                     for (int j = 0; j < parameters.MixesCount; j++)
                     {
-                        VKO = samples[i].Mixes[j].ChannelValues[vkoChannalNumber].Value;    //Cq ВКО этой смеси
-                        VKODelta = pceArr[vkoChannalNumber * parameters.MixesCount + j];
+                        VKO = samples[i].Mixes[j].ChannelValues[vkoChannelNumber].Value;    //Cq ВКО этой смеси
+                        VKODelta = pceArr[vkoChannelNumber * parameters.MixesCount + j];
                         for (int c = 0; c < parameters.Channels.Length; c++)
                         {
-                            if (!(c == vkoChannalNumber))
+                            if (!(c == vkoChannelNumber))
                             {
                                 //Конечный результат по каналу
                                 double samplePC = samples[i].Mixes[j].ChannelValues[c].Value;    //СCq образца

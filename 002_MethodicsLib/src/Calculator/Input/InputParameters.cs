@@ -1,5 +1,4 @@
 using MethodicsLib.AmplificationChannels;
-using MethodicsLib.Calculator.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;

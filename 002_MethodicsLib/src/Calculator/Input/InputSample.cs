@@ -10,7 +10,7 @@ namespace MethodicsLib.Calculator.Input
 
         public Sex Sex { get; set; }
 
-        private string _name { get; set; }
+        private string _name;
 
         public string Name 
         {
