@@ -119,7 +119,7 @@ namespace MethodicsCalculator.View
                 DataTrigger maxTrigger = new DataTrigger()
                 {
                     Binding = new Binding(string.Format("Values[{0}].Value", i)),
-                    Value = 80d
+                    Value = InputParameters.DETERMINED_VALUE
                 };
                 maxTrigger.Setters.Add(new Setter(TextBox.IsReadOnlyProperty, true));
                 maxTrigger.Setters.Add(new Setter(TextBox.TextProperty, Properties.Resources.DeterminedText));
@@ -170,7 +170,7 @@ namespace MethodicsCalculator.View
                 InputSample sample = (InputSample)tbx.DataContext;
                 tbx.Tag = new VisualTag(sample.Num, int.MaxValue, int.MaxValue);
 
-                System.Windows.DataObject.AddPastingHandler((TextBox)s, delegate (object s1, DataObjectPastingEventArgs o1)
+                DataObject.AddPastingHandler(tbx, delegate (object s1, DataObjectPastingEventArgs o1)
                 {
                     o1.CancelCommand();
                     if (o1.IsDragDrop) return;
@@ -193,25 +193,25 @@ namespace MethodicsCalculator.View
             {
                 TextBox tbx = (TextBox)s;
                 InputSample sample = (InputSample)tbx.DataContext;
-                int mixIndex = -1;
-                int ind = int.MaxValue;
-                int jnd = int.MaxValue;
+                int nextSampleNum = -1;
+                int nextMixIndex = int.MaxValue;
+                int nextChannelIndex = int.MaxValue;
 
                 if ((args.Key == Key.Return) || (args.Key == Key.Down))
-                    mixIndex = sample.Num + 1;
+                    nextSampleNum = sample.Num + 1;
 
                 if (args.Key == Key.Up)
-                    mixIndex = sample.Num - 1;
+                    nextSampleNum = sample.Num - 1;
 
                 if ((args.Key == Key.Right) && (tbx.CaretIndex == tbx.Text.Length))
                 {
-                    mixIndex = sample.Num;
-                    ind = 0;
-                    jnd = 0;
+                    nextSampleNum = sample.Num;
+                    nextMixIndex = 0;
+                    nextChannelIndex = 0;
                 }
 
                 TextBox next = VisualHelper.GetVisualChild<TextBox>(samplesListView,
-                    new VisualTag(mixIndex, ind, jnd));
+                    new VisualTag(nextSampleNum, nextMixIndex, nextChannelIndex));
                 if (next != null)
                 {
                     next.CaretIndex = 0;
@@ -227,7 +227,7 @@ namespace MethodicsCalculator.View
                 {
                     Binding = new Binding("Name")
                     {
-                        Converter = new MethodicHelpers.StringToUpperConverter()
+                        Converter = new StringToUpperConverter()
                     },
                     Value = name
                 };
@@ -239,17 +239,17 @@ namespace MethodicsCalculator.View
 
             sampleTemplate.VisualTree = sampleFactory;
 
-            GridViewColumn sampeColumn = new GridViewColumn()
+            GridViewColumn sampleColumn = new GridViewColumn()
             {
                 Header = Properties.Resources.SampleText,
                 CellTemplate = sampleTemplate
             };
-            samplesGridView.Columns.Add(sampeColumn);
+            samplesGridView.Columns.Add(sampleColumn);
 
             // "№" column
             if (_dc.Data.ShowMixesNum)
             {
-                DataTemplate mixNumTemplae = new DataTemplate();
+                DataTemplate mixNumTemplate = new DataTemplate();
 
                 FrameworkElementFactory mixNumFactory = new FrameworkElementFactory(typeof(StackPanel));
                 for (int i = 0; i < _dc.Data.MixesCount; i++)
@@ -261,12 +261,12 @@ namespace MethodicsCalculator.View
                     mixNumFactory.AppendChild(txtFactory);
                 }
 
-                mixNumTemplae.VisualTree = mixNumFactory;
+                mixNumTemplate.VisualTree = mixNumFactory;
 
                 GridViewColumn mixNumColumn = new GridViewColumn()
                 {
                     Header = Properties.Resources.NumMixText,
-                    CellTemplate = mixNumTemplae
+                    CellTemplate = mixNumTemplate
                 };
                 samplesGridView.Columns.Add(mixNumColumn);
             }
@@ -274,10 +274,10 @@ namespace MethodicsCalculator.View
             // Signal columns
             for (int i = 0; i < _dc.Data.ChannelsCount; i++)
             {
-                DataTemplate csTemplae = new DataTemplate();
+                DataTemplate csTemplate = new DataTemplate();
 
-                FrameworkElementFactory csDockPanel = new FrameworkElementFactory(typeof(StackPanel));
-                csTemplae.VisualTree = csDockPanel;
+                FrameworkElementFactory csStackPanel = new FrameworkElementFactory(typeof(StackPanel));
+                csTemplate.VisualTree = csStackPanel;
 
                 for (int j = 0; j < _dc.Data.MixesCount; j++)
                 {
@@ -287,7 +287,7 @@ namespace MethodicsCalculator.View
                     if (_dc.Data.MixesCount > 1) csFactory.SetValue(TextBox.MarginProperty, new Thickness(0.5));
                     csFactory.SetBinding(TextBox.TextProperty, new Binding(string.Format("Mixes[{0}].ChannelValues[{1}].Value", j, i))
                     {
-                        Converter = new MethodicHelpers.StringToDoubleConverter()
+                        Converter = new StringToDoubleConverter()
                     });
                     csFactory.SetValue(TextBox.BackgroundProperty, new SolidColorBrush((Color)ColorConverter.ConvertFromString(_dc.Data.Channels[i].ChannelColorCode)));
                     int mixNum = j;
@@ -298,7 +298,7 @@ namespace MethodicsCalculator.View
                         InputSample sample = (InputSample)tbx.DataContext;
                         tbx.Tag = new VisualTag(sample.Num, mixNum, channelNum);
 
-                        System.Windows.DataObject.AddPastingHandler((TextBox)s, delegate (object s1, DataObjectPastingEventArgs o1)
+                        DataObject.AddPastingHandler(tbx, delegate (object s1, DataObjectPastingEventArgs o1)
                         {
                             o1.CancelCommand();
                             if (o1.IsDragDrop) return;
@@ -349,10 +349,10 @@ namespace MethodicsCalculator.View
                     {
                         TextBox tbx = (TextBox)args.Source;
                         double val;
-                        if (!double.TryParse(tbx.Text, NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out val))
+                        if (!double.TryParse(tbx.Text, NumberStyles.Any, CultureInfo.InvariantCulture, out val))
                         {
                             InputSample sample = (InputSample)tbx.DataContext;
-                            ((ValuableParameter)sample.Mixes[mixNum].ChannelValues[channelNum]).Value = 0.0;
+                            sample.Mixes[mixNum].ChannelValues[channelNum].Value = 0.0;
                         }
                     }));
 
@@ -371,7 +371,7 @@ namespace MethodicsCalculator.View
                         }
                     }));
 
-                    csDockPanel.AppendChild(csFactory);
+                    csStackPanel.AppendChild(csFactory);
                 }
 
                 GridViewColumn csColumn = new GridViewColumn()
@@ -380,7 +380,7 @@ namespace MethodicsCalculator.View
                                             _dc.Data.Channels[i].Channel,
                                             _dc.Data.Channels[i].ChannelName,
                                             _dc.Data.Channels[i].MixesSignature),
-                    CellTemplate = csTemplae
+                    CellTemplate = csTemplate
                 };
                 samplesGridView.Columns.Add(csColumn);
             }
@@ -397,7 +397,7 @@ namespace MethodicsCalculator.View
 
             if (_dc.Data.ShowMixesNum)
             {
-                DataTemplate mixNumTemplae = new DataTemplate();
+                DataTemplate mixNumTemplate = new DataTemplate();
 
                 FrameworkElementFactory mixNumFactory = new FrameworkElementFactory(typeof(StackPanel));
                 for (int i = 0; i < _dc.Data.MixesCount; i++)
@@ -409,12 +409,12 @@ namespace MethodicsCalculator.View
                     mixNumFactory.AppendChild(txtFactory);
                 }
 
-                mixNumTemplae.VisualTree = mixNumFactory;
+                mixNumTemplate.VisualTree = mixNumFactory;
 
                 GridViewColumn mixNumColumn = new GridViewColumn()
                 {
                     Header = Properties.Resources.NumMixText,
-                    CellTemplate = mixNumTemplae
+                    CellTemplate = mixNumTemplate
                 };
                 resultsGridView.Columns.Add(mixNumColumn);
             }
@@ -422,9 +422,9 @@ namespace MethodicsCalculator.View
             for (int i = 0; i < _dc.Data.ChannelsCount; i++)
             {
                 if (!_dc.Data.Channels[i].ShowChannelInResults) continue;
-                DataTemplate csTemplae = new DataTemplate();
-                FrameworkElementFactory csDockPanel = new FrameworkElementFactory(typeof(StackPanel));
-                csTemplae.VisualTree = csDockPanel;
+                DataTemplate csTemplate = new DataTemplate();
+                FrameworkElementFactory csStackPanel = new FrameworkElementFactory(typeof(StackPanel));
+                csTemplate.VisualTree = csStackPanel;
 
                 for (int j = 0; j < _dc.Data.MixesCount; j++)
                 {
@@ -435,7 +435,7 @@ namespace MethodicsCalculator.View
                     csFactory.SetValue(TextBox.BackgroundProperty, new SolidColorBrush((Color)ColorConverter.ConvertFromString(_dc.Data.Channels[i].ChannelColorCode)));
                     csFactory.SetValue(TextBox.IsReadOnlyProperty, true);
 
-                    csDockPanel.AppendChild(csFactory);
+                    csStackPanel.AppendChild(csFactory);
                 }
 
                 GridViewColumn csColumn = new GridViewColumn()
@@ -444,7 +444,7 @@ namespace MethodicsCalculator.View
                                             _dc.Data.Channels[i].Channel,
                                             _dc.Data.Channels[i].ChannelName,
                                             _dc.Data.Channels[i].MixesSignature),
-                    CellTemplate = csTemplae
+                    CellTemplate = csTemplate
                 };
                 resultsGridView.Columns.Add(csColumn);
             }
